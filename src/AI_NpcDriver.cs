@@ -26,7 +26,7 @@ public class AI_NpcDriver : MonoBehaviour
     {
         if (canSteer)
         {
-            carEngine.steering = GetSteering();
+            carEngine.steerInput = GetSteering();
         }
     }
 

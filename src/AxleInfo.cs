@@ -4,7 +4,7 @@ using UnityEngine;
 /// One axle's wheel pair, and whether drive, steering and handbrake act on it.
 /// </summary>
 [System.Serializable]
-public class AI_AxleInfo
+public class AxleInfo
 {
     public WheelCollider leftWheel;
     public WheelCollider rightWheel;
