@@ -248,7 +248,7 @@ public static class Program
             {
                 Click(words[1].Split('.'), words.Skip(2).ToArray());
             }
-            else if (target == null || (other == null && (command == "enter" || command == "exit" || command == "ground" && words[2] != "air")))
+            else if (target == null || other == null && (command is "enter" or "exit" || command == "ground" && words[2] != "air"))
             {
                 Console.WriteLine($"unknown command or object: {line}");
             }
@@ -339,15 +339,15 @@ public static class Program
         {
             Type type = component.GetType();
             var flags = BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static;
-            var members = type.GetFields(flags).Select(field => (field.Name, field.FieldType, Read: (Func<object>)(() => field.GetValue(component))))
-                .Concat(type.GetProperties(flags).Where(property => property.DeclaringType != typeof(Component) && property.GetIndexParameters().Length == 0)
-                    .Select(property => (property.Name, FieldType: property.PropertyType, Read: (Func<object>)(() => property.GetValue(component)))));
-            foreach (var (name, valueType, read) in members)
+            foreach (MemberInfo member in type.GetFields(flags).Concat<MemberInfo>(type.GetProperties(flags)))
             {
-                if (valueType.IsPrimitive || valueType.IsEnum || valueType == typeof(string) || valueType == typeof(Vector3)
-                    || valueType == typeof(Color) || valueType == typeof(WheelFrictionCurve))
+                var field = member as FieldInfo;
+                var property = member as PropertyInfo;
+                Type valueType = field?.FieldType ?? property.PropertyType;
+                if (member.DeclaringType != typeof(Component) && (valueType.IsPrimitive || valueType.IsEnum || valueType == typeof(string)
+                    || valueType == typeof(Vector3) || valueType == typeof(Color) || valueType == typeof(WheelFrictionCurve)))
                 {
-                    Console.WriteLine($"{type.Name}.{name} = {Format(read())}");
+                    Console.WriteLine($"{type.Name}.{member.Name} = {Format(field != null ? field.GetValue(component) : property.GetValue(component))}");
                 }
             }
         }
