@@ -2,19 +2,21 @@ using UnityEngine;
 
 /// <summary>
 /// Relays hits on AI_Obstacle colliders to the driver. sensorId 0 is front, 1 is front right, and
-/// any other value is front left.
+/// any other value is front left. A flag clears once the last obstacle inside has left.
 /// </summary>
 public class AI_Sensor : MonoBehaviour
 {
     public AI_Driver driver;
     public int sensorId;
     string avoidingTag = "AI_Obstacle";
+    int obstaclesInside;
 
 
     void OnTriggerEnter(Collider other)
     {
         if (other.CompareTag(avoidingTag))
         {
+            obstaclesInside++;
             if(sensorId == 0)
             {
                 driver.front_TriggerSensor = true;
@@ -32,7 +34,7 @@ public class AI_Sensor : MonoBehaviour
 
     void OnTriggerExit(Collider other)
     {
-        if (other.CompareTag(avoidingTag))
+        if (other.CompareTag(avoidingTag) && --obstaclesInside == 0)
         {
             if (sensorId == 0)
             {

@@ -32,7 +32,7 @@ public class Aerodynamics : MonoBehaviour
 
         reverseForce *= (dragForce);
 
-        GetComponent<Rigidbody>().AddRelativeForce(-reverseForce, ForceMode.Force);
+        GetComponent<Rigidbody>().AddForce(-reverseForce, ForceMode.Force);
 
         Debug.DrawRay(GetComponent<Transform>().position, -reverseForce);
 

@@ -170,8 +170,13 @@ public class PlayerCarTests : SceneTest
     {
         Run("speed Player 30", "step 2");
         Assert.Equal(445.5f, Get<Aerodynamics>("Player").dragForce, 0.01f);
-        Vector3 force = Get<Rigidbody>("Player").relativeForce;
+        Vector3 force = Get<Rigidbody>("Player").force;
         Assert.Equal(-445.5f, force.z, 0.01f);
+
+        Run("turn Player 90", "speed Player 30", "step 2");
+        force = Get<Rigidbody>("Player").force;
+        Assert.Equal(-445.5f, force.x, 0.01f);
+        Assert.Equal(0, force.z, 0.01f);
     }
 
     [Fact]

@@ -48,10 +48,10 @@ namespace UnityEngine
         public Vector3 velocity;
         public Vector3 centerOfMass;
 
-        /// <summary>The last force and torque that a script gave, for the host to read.</summary>
-        public Vector3 relativeForce, relativeTorque;
+        /// <summary>The last world force and local torque that a script gave, for the host to read.</summary>
+        public Vector3 force, relativeTorque;
 
-        public void AddRelativeForce(Vector3 force, ForceMode mode) => relativeForce = force;
+        public void AddForce(Vector3 force, ForceMode mode) => this.force = force;
         public void AddRelativeTorque(Vector3 torque, ForceMode mode) => relativeTorque = torque;
     }
 
