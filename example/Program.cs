@@ -174,7 +174,7 @@ public static class Program
         // Cameras.
         var follow = Make("FollowCamera", 0, 3, -6).AddComponent<CameraFollow>();
         (follow.target, follow.xOffset, follow.yOffset, follow.zOffset) = (player.transform, 0, 3, -6);
-        var center = Make("CenterCamera", 0, 3, -6).AddComponent<nterCameraCe>();
+        var center = Make("CenterCamera", 0, 3, -6).AddComponent<CenterCamera>();
         (center.target, center.xOffset, center.yOffset, center.zOffset, center.rotationSpeed) = (player.transform, 0, 3, -6, 0.1f);
         var chase = Make("ChaseCamera", 0, 2, -6).AddComponent<CameraCenterMovment>();
         (chase.car, chase.height, chase.moveSpeed) = (player.transform, 2, 1);

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class nterCameraCe : MonoBehaviour
+public class CenterCamera : MonoBehaviour
 {
     public Transform target;
     public Transform lookAtTarget;
