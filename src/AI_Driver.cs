@@ -60,7 +60,6 @@ public class AI_Driver : MonoBehaviour
 
     Vector3 tempSteerVec_01;
     Vector3 tempSteerVec_02;
-    float tempSteerFloat;
 
     void Start()
     {
@@ -364,7 +363,6 @@ public class AI_Driver : MonoBehaviour
         tempSteerVec_01.y = thisTransform.position.y;
         tempSteerVec_01.z = dir.z;
         tempSteerVec_02 = thisTransform.InverseTransformPoint(tempSteerVec_01);
-        tempSteerFloat = 65 * (tempSteerVec_02.x / tempSteerVec_02.magnitude);
-        return tempSteerFloat;
+        return 65 * (tempSteerVec_02.x / tempSteerVec_02.magnitude);
     }
 }

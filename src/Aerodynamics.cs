@@ -30,7 +30,7 @@ public class Aerodynamics : MonoBehaviour
         dragForce = 0.5f * dragCoefficient * fluidDensity * carFrontalArea * speed * speed;
         Vector3 reverseForce = Vector3.Normalize(GetComponent<Rigidbody>().velocity);
 
-        reverseForce *= (dragForce);
+        reverseForce *= dragForce;
 
         GetComponent<Rigidbody>().AddForce(-reverseForce, ForceMode.Force);
 

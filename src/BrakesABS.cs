@@ -153,7 +153,7 @@ public class BrakesABS : MonoBehaviour
         {
             if (wheel.isGrounded)
             {
-                wheel.brakeTorque = (appliedBraking) + handBraking;
+                wheel.brakeTorque = appliedBraking + handBraking;
             }
             else
             {

@@ -111,9 +111,7 @@ public class CarEngine : MonoBehaviour
         }
         
         float motor = 0f;
-        float steering = 0f;
-        steering = maxSteeringAngle * GlobalInputs.steering + steeringAssist;
-        var rearTurn = steering;
+        float steering = maxSteeringAngle * GlobalInputs.steering + steeringAssist;
         // m/s to km/h; 20 m/s is 72 km/h.
         carSpeed = GetComponent<Rigidbody>().velocity.magnitude * 3.6f;
         currentGear = GetComponent<AutomaticGearBox>().currentGear;
@@ -144,8 +142,8 @@ public class CarEngine : MonoBehaviour
         {
             if (axleInfo.steering)
             {
-                axleInfo.leftWheel.steerAngle = rearTurn;
-                axleInfo.rightWheel.steerAngle = rearTurn;
+                axleInfo.leftWheel.steerAngle = steering;
+                axleInfo.rightWheel.steerAngle = steering;
             }
 
             // In reverse BrakesABS owns motorTorque, so this skips writing it.
@@ -189,7 +187,7 @@ public class CarEngine : MonoBehaviour
 
         if (GetComponent<AutomaticGearBox>().TorqueReady)
         {
-            return (carTorque);
+            return carTorque;
         }
         
         return 0f;

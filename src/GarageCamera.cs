@@ -176,9 +176,7 @@ public class GarageCamera : MonoBehaviour
 
     public void PauseAnim()
     {
-        Vector3 temp = new Vector3();
-        temp = transform.position;
-        pausePos = temp;
+        pausePos = transform.position;
         isPaused = true;
         newColor = Color.black;
         newColor.a = 0;
