@@ -58,8 +58,8 @@ public class AI_Driver : MonoBehaviour
 
     public bool front_TriggerSensor, frontRight_TriggerSensor, frontLeft_TriggerSensor;
 
-    Vector3 tempSteerVec_01;
-    Vector3 tempSteerVec_02;
+    Vector3 flatTarget;
+    Vector3 localTarget;
 
     void Start()
     {
@@ -357,12 +357,12 @@ public class AI_Driver : MonoBehaviour
     /// Steer is 65 times the sine of the flat bearing to the point, with the point's height set to
     /// the car's own. Dead ahead gives 0, straight to the side gives ±65, and 30° right gives 32.5.
     /// </summary>
-    float GetSteering(Vector3 dir)
+    float GetSteering(Vector3 point)
     {
-        tempSteerVec_01.x = dir.x;
-        tempSteerVec_01.y = thisTransform.position.y;
-        tempSteerVec_01.z = dir.z;
-        tempSteerVec_02 = thisTransform.InverseTransformPoint(tempSteerVec_01);
-        return 65 * (tempSteerVec_02.x / tempSteerVec_02.magnitude);
+        flatTarget.x = point.x;
+        flatTarget.y = thisTransform.position.y;
+        flatTarget.z = point.z;
+        localTarget = thisTransform.InverseTransformPoint(flatTarget);
+        return 65 * (localTarget.x / localTarget.magnitude);
     }
 }

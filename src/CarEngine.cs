@@ -241,12 +241,12 @@ public class CarEngine : MonoBehaviour
     private float GetMotorRPM()
     {
         
-        float temp_motorRPM = GetWheelRPM();
+        float wheelRpm = GetWheelRPM();
         float idleRpm = 1000f; //Default Idle RPM
         
         
         // Idle plus wheel rpm through the gearing: 100 wheel rpm, ratio 3, diff 4 gives 2200.
-        float combinedRpm = idleRpm + (Mathf.Abs(temp_motorRPM) * gearRatios[currentGear - 1] * diffrentialRatio);
+        float combinedRpm = idleRpm + (Mathf.Abs(wheelRpm) * gearRatios[currentGear - 1] * diffrentialRatio);
         if (onGround)
         {
             returnRpm = Mathf.Lerp(returnRpm, combinedRpm, motorRPM_damping * Time.deltaTime);
